@@ -1,0 +1,10 @@
+using System;
+
+namespace R.Net
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
+    public class PrivateAttribute : Attribute
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace Ixmevia
+{
+    public enum PaketTipi
+    {
+        duzenli,
+        duzensiz,
+        sistem
+    }
+
+    public enum SorguTipi
+    {
+        Oku
+    }
+}
