@@ -17,14 +17,14 @@ namespace Ixmevia
 
         List<byte[]> PaketVeri = new List<byte[]>();
 
-        public void ekleEnum(Object veri)
+        public void ekleEnum(object veri)
         {
             if (this.PaketTipi == PaketTipi.duzenli || this.PaketTipi == PaketTipi.sistem)
                 PaketVeri.Add(new byte[] { (byte)1, Convert.ToByte(veri) });
             else
                 PaketVeri.Add(new byte[] { Convert.ToByte(veri) });
         }
-        public void ekleEnum(params Object[] veri)
+        public void ekleEnum(params object[] veri)
         {
             for (int i = 0; i < veri.Length; i++)
             {
@@ -275,18 +275,18 @@ namespace Ixmevia
             if (this.PaketTipi == PaketTipi.duzenli || this.PaketTipi == PaketTipi.sistem)
                 return (T)Enum.ToObject(typeof(T),PaketVeri[sira][0]);
             else
-                return (T)Enum.ToObject(typeof(T), PaketVeri[2 * sira][0]); 
+                return (T)Enum.ToObject(typeof(T), PaketVeri[0][sira]); 
         }
         public byte getByte(int sira) {
             if (this.PaketTipi == PaketTipi.duzenli || this.PaketTipi == PaketTipi.sistem)
                 return PaketVeri[sira][0];
             else
-                return PaketVeri[2 * sira][0]; }
+                return PaketVeri[0][sira]; }
         public bool getBool(int sira) {
             if (this.PaketTipi == PaketTipi.duzenli || this.PaketTipi == PaketTipi.sistem)
                 return BitConverter.ToBoolean(PaketVeri[sira], 0);
             else
-                return BitConverter.ToBoolean(PaketVeri[0], 2 * sira); }
+                return BitConverter.ToBoolean(PaketVeri[0], sira); }
         public Int16 getIn16(int sira) {
             if (this.PaketTipi == PaketTipi.duzenli || this.PaketTipi == PaketTipi.sistem)
                 return BitConverter.ToInt16(PaketVeri[sira], 0);

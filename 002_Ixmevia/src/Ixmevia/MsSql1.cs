@@ -40,6 +40,9 @@ namespace Ixmevia
                 case SorguTipi.Oku:
                     Okuyucu = Komut.ExecuteReader();
                     break;
+                case SorguTipi.Yaz:
+                    Komut.ExecuteNonQuery();
+                    break;
             }
         }
         public void YeniProcedure(string ProcedureName)
@@ -58,6 +61,9 @@ namespace Ixmevia
             {
                 case SorguTipi.Oku:
                     Okuyucu = Komut.ExecuteReader();
+                    break;
+                case SorguTipi.Yaz:
+                    Komut.ExecuteNonQuery();
                     break;
             }
         }

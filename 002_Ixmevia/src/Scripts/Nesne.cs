@@ -25,8 +25,7 @@ namespace Ixmevia
                 public static object DeSeri(this byte[] veri_byte, object veri_obj)
                 {
                         int isaret = 0;
-                        Byte_Object(veri_byte, veri_obj, ref isaret, veri_obj.GetType());
-                        return veri_obj;
+                        return Byte_Object(veri_byte, veri_obj, ref isaret, veri_obj.GetType());
                 }
                 #region Serilestir
                 private static void Object_Byte(object veri_obj, List<byte[]> veri_byte_list)

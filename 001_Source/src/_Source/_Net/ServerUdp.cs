@@ -11,7 +11,7 @@ namespace R.Net
 		    try
 		    {
                 this.port = port;
-		        socket = new Socket(AddressFamily.InterNetworkV6, SocketType.Dgram, ProtocolType.Udp);
+		        socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 ipEndpoint = new IPEndPoint(IPAddress.Any, port);
 		        endpoint = ipEndpoint;
                 socket.Bind(ipEndpoint);

@@ -6,9 +6,4 @@ namespace Ixmevia
         duzensiz,
         sistem
     }
-
-    public enum SorguTipi
-    {
-        Oku
-    }
 }
