@@ -60,4 +60,93 @@ public class TcpTests
         serverSide.Send(NewPacket("back"));
         Assert.Equal("back", Wait(atClient));
     }
+
+    [Fact]
+    public void SecondClientIsHandedOnAndClosingIsSeenByThePeer()
+    {
+        var accepted = new BlockingCollection<ClientTcp>();
+        var server = new ServerTcp();
+        int port;
+        Connect(server, accepted, out port);
+        Wait(accepted);
+        var second = new ClientTcp();
+        var closed = new BlockingCollection<bool>();
+        second.eventDisconnection += () => closed.Add(true);
+        second.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        var secondAtServer = Wait(accepted);
+
+        secondAtServer.Close();
+        Assert.True(Wait(closed));
+    }
+
+    [Fact]
+    public void FrameTotalOutsideTheBufferClosesTheConnection()
+    {
+        foreach (int total in new[] { 2, 8193 })
+        {
+            var accepted = new BlockingCollection<ClientTcp>();
+            var server = new ServerTcp();
+            int port = FreePort();
+            server.eventReceiveConnection += accepted.Add;
+            server.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+            var raw = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            raw.Connect(IPAddress.Loopback, port);
+            var serverSide = Wait(accepted);
+            var closed = new BlockingCollection<bool>();
+            var packets = new BlockingCollection<Packet>();
+            serverSide.eventDisconnection += () => closed.Add(true);
+            serverSide.eventReceivePacket += packets.Add;
+
+            raw.Send(Rmath.byteArrayCombine(BitConverter.GetBytes(total), new byte[8]));
+            Assert.True(Wait(closed));
+            Assert.False(serverSide.socket.Connected);
+            Assert.Empty(packets);
+        }
+    }
+
+    [Fact]
+    public void FailedStartsReportFalse()
+    {
+        int port = FreePort();
+        new ServerTcp().Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        var second = new ServerTcp();
+        var states = new BlockingCollection<bool>();
+        var errors = new BlockingCollection<string>();
+        second.eventConnectionComplete += states.Add;
+        second.eventError += errors.Add;
+        second.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        Assert.False(Wait(states));
+        Assert.StartsWith("ServerTcp : Start", Wait(errors));
+
+        var client = new ClientTcp();
+        client.eventConnectionComplete += states.Add;
+        client.Start(AddressFamily.InterNetwork, IPAddress.Loopback, FreePort());
+        Assert.False(Wait(states));
+    }
+
+    [Fact]
+    public void UdpClientServerAndReply()
+    {
+        int port = FreePort();
+        var server = new ServerUdp();
+        var atServer = new BlockingCollection<string>();
+        server.eventReceivePacket += (packet, endpoint) =>
+        {
+            atServer.Add(Rconvert.byteToString(packet.GetBuffer(false)));
+            server.Send(NewPacket("reply"), endpoint);
+        };
+        var errors = new BlockingCollection<string>();
+        server.eventError += errors.Add;
+        server.Start(port);
+        var client = new ClientUdp();
+        var atClient = new BlockingCollection<string>();
+        client.eventReceivePacket += (packet, endpoint) => atClient.Add(Rconvert.byteToString(packet.GetBuffer(false)));
+        client.Start("127.0.0.1", port);
+
+        client.Send(NewPacket("ping"));
+        Assert.Equal("ping", Wait(atServer));
+        Assert.Equal("reply", Wait(atClient));
+        client.Close();
+        Assert.Empty(errors);
+    }
 }
