@@ -388,7 +388,7 @@ namespace Ixmevia
                         #region bool[]
                         else if (tip == typeof(bool[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -412,7 +412,7 @@ namespace Ixmevia
                         #region byte[]
                         else if (tip == typeof(byte[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 byte[] temp = new byte[0];
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
@@ -433,7 +433,7 @@ namespace Ixmevia
                         #region short[]
                         else if (tip == typeof(short[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -457,7 +457,7 @@ namespace Ixmevia
                         #region int[]
                         else if (tip == typeof(int[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -481,7 +481,7 @@ namespace Ixmevia
                         #region long[]
                         else if (tip == typeof(long[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -505,7 +505,7 @@ namespace Ixmevia
                         #region float[]
                         else if (tip == typeof(float[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -529,7 +529,7 @@ namespace Ixmevia
                         #region double[]
                         else if (tip == typeof(double[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -555,7 +555,7 @@ namespace Ixmevia
                         #region decimal[]
                         else if (tip == typeof(decimal[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 count = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -581,7 +581,7 @@ namespace Ixmevia
                         #region char[]
                         else if (tip == typeof(char[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -608,7 +608,7 @@ namespace Ixmevia
                         #region string[]
                         else if (tip == typeof(string[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -638,7 +638,7 @@ namespace Ixmevia
                         #region Vector2[]
                         else if (tip == typeof(Vector2[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -671,7 +671,7 @@ namespace Ixmevia
                         #region Vector3[]
                         else if (tip == typeof(Vector3[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -707,7 +707,7 @@ namespace Ixmevia
                         #region Vector4[]
                         else if (tip == typeof(Vector4[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -739,7 +739,7 @@ namespace Ixmevia
                         #region DateTime[]
                         else if (tip == typeof(DateTime[]))
                         {
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
                                 isaret += 2;
@@ -761,7 +761,7 @@ namespace Ixmevia
                                         #region List
                                         if (tip.ToString().StartsWith("System.Collections.Generic.List"))
                                         {
-                                                if (veri_byte[isaret] == 0) { return null; }
+                                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                                 isaret += 1;
                                                 Int16 count = BitConverter.ToInt16(veri_byte, isaret);
                                                 isaret += 2;
@@ -781,7 +781,7 @@ namespace Ixmevia
                                         #region Dictionary
                                         if (tip.ToString().StartsWith("System.Collections.Generic.Dictionary"))
                                         {
-                                                if (veri_byte[isaret] == 0) { return null; }
+                                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                                 isaret += 1;
                                                 Int16 count = BitConverter.ToInt16(veri_byte, isaret);
                                                 isaret += 2;
@@ -805,7 +805,7 @@ namespace Ixmevia
                                 }
                                 #endregion object_list
                                 #region other
-                                if (veri_byte[isaret] == 0) { return null; }
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 if (veri_obj == null) veri_obj = Olustur(tip);
 
