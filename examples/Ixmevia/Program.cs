@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
 using System.Net;
 using System.Net.Sockets;
 using Ixmevia;
@@ -17,6 +19,7 @@ namespace Ixmevia.Ornek
 
     /// <summary>
     /// Ixmevia'yı kullanan bir oyun sunucusu gibi: 127.0.0.1 üzerinde paket gönderir, alır ve yazar.
+    /// Sonra saklı yordamları MsSql1 ile çağırır (bağlantı SQLSERVER_CONNECTION ortam değişkeninden).
     /// eg: Ixmevia.Example.exe [port]
     /// </summary>
     static class Program
@@ -65,6 +68,34 @@ namespace Ixmevia.Ornek
             istemci.Close();
             baglanti.Close();
             dinleyici.Stop();
+
+            Yordamlar(Environment.GetEnvironmentVariable("SQLSERVER_CONNECTION")
+                ?? "Server=127.0.0.1,14330;Database=ixmevia;User Id=ixmevia;Password=ixmevia;");
+        }
+
+        static void Yordamlar(string baglanti_bilgisi)
+        {
+            var sql = new MsSql1(baglanti_bilgisi);
+            sql.Ac();
+
+            var ekle = new SqlParameter[2];
+            ekle.Ekle(0, "@oyuncu_ad", SqlDbType.NVarChar, "Ayşe");
+            ekle.Ekle(1, "@oyuncu_puan", SqlDbType.Int, 900);
+            sql.YeniProcedure("oyuncu_ekle", ekle);
+
+            sql.YeniProcedure("oyuncu_listele", SorguTipi.Oku);
+            Konsol.Yaz(ConsoleColor.Green, "oyuncu_listele :");
+            while (sql.Okuyucu.Read())
+                Konsol.Yaz("  " + sql.Okuyucu["id"] + " " + sql.Okuyucu["ad"] + " " + sql.Okuyucu["puan"] + " " + sql.Okuyucu["kayit"]);
+            sql.Okuyucu.Close();
+
+            var say = new SqlParameter[2];
+            say.Ekle(0, "@en_az_puan", SqlDbType.Int, 500);
+            say.Ekle(1, "@sayi", SqlDbType.Int, ParameterDirection.Output);
+            sql.YeniProcedure("oyuncu_sayisi", say, SorguTipi.Yaz);
+            Konsol.Yaz(ConsoleColor.Green, "oyuncu_sayisi (puan >= 500) : " + say[1].Value);
+
+            sql.Kapat();
         }
 
         // Bir çerçeve: Int32 boy, PaketTipi, PaketAdi, sonra boy - 2 byte veri

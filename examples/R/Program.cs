@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using R.ConsoleProcess;
 using R.DB;
 using R.Net;
@@ -51,8 +52,11 @@ namespace R.Example
             };
             serverUdp.Start(udpPort);
 
+            var connected = new ManualResetEvent(false);
+            clientTcp.eventConnectionComplete += successful => connected.Set();
             clientTcp.eventReceivePacket += packet => Print(ConsoleColor.Green, "client TCP", packet);
             clientTcp.Start(AddressFamily.InterNetwork, IPAddress.Loopback, tcpPort);
+            connected.WaitOne(5000);
             clientUdp.eventReceivePacket += (packet, endpoint) => Print(ConsoleColor.Green, "client UDP", packet);
             clientUdp.Start("127.0.0.1", udpPort);
 
@@ -61,7 +65,7 @@ namespace R.Example
             {
                 RconsoleCommand.ReadCommand(Send);
             }
-            catch (NullReferenceException) { } // ReadCommand ends when the input does
+            catch (NullReferenceException) { Thread.Sleep(500); } // ReadCommand ends with the input; the last replies still print
         }
 
         static void Send(string command)
