@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using Ixmevia;
@@ -183,17 +182,13 @@ public class PaketTests : IDisposable
     [Fact]
     public void GelenPaketReportsSizesPastTheEnd()
     {
-        var cikti = new StringWriter();
-        var eski = Console.Out;
-        Console.SetOut(cikti);
-        try
+        string cikti = ProcessTests.ConsoleOutput(() =>
         {
             var paket = new Paket();
             paket.GelenPaket(new byte[] { 100, 0xFF, 0, 0, 0, 1 }, PaketTipi.duzenli, 1);
             paket.GelenPaket(new byte[] { 4, 1, 2 }, PaketTipi.duzenli, 1);
             paket.GelenPaket(new byte[] { 103, 1, 2 }, PaketTipi.sistem, 1);
-        }
-        finally { Console.SetOut(eski); }
-        Assert.Equal(3, cikti.ToString().Split(new[] { "Hata : Paket : GelenPaket : " }, StringSplitOptions.None).Length - 1);
+        });
+        Assert.Equal(3, cikti.Split(new[] { "Hata : Paket : GelenPaket : " }, StringSplitOptions.None).Length - 1);
     }
 }

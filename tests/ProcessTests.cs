@@ -44,21 +44,27 @@ public class ProcessTests
         Assert.Equal("€", Rconvert.byteToString(text, 13, 3));
     }
 
-    [Fact]
-    public void ConsoleWritesWithAndWithoutColour()
+    // What `write` puts on Console.Out (Mono ignores colours when it is not a terminal)
+    internal static string ConsoleOutput(Action write)
     {
         var output = new StringWriter();
         var old = Console.Out;
         Console.SetOut(output);
-        try
+        try { write(); }
+        finally { Console.SetOut(old); }
+        return output.ToString();
+    }
+
+    [Fact]
+    public void ConsoleWritesWithAndWithoutColour()
+    {
+        Assert.Equal("a1b" + Environment.NewLine + "c" + Environment.NewLine, ConsoleOutput(() =>
         {
             Rconsole.Write(ConsoleColor.Red, "a");
             Rconsole.Write(1);
             Rconsole.WriteLine(ConsoleColor.Green, "b");
             Rconsole.WriteLine("c");
-        }
-        finally { Console.SetOut(old); }
-        Assert.Equal("a1b" + Environment.NewLine + "c" + Environment.NewLine, output.ToString());
+        }));
     }
 
     class LastLine : Exception { }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixmevia;
@@ -117,10 +116,7 @@ public class SerilestirTests
     [Fact]
     public void KonsolWritesReachConsoleOut()
     {
-        var cikti = new StringWriter();
-        var eski = Console.Out;
-        Console.SetOut(cikti);
-        try
+        string cikti = ProcessTests.ConsoleOutput(() =>
         {
             Konsol.Yaz("a");
             Konsol.Yaz(ConsoleColor.Red, "b");
@@ -129,9 +125,8 @@ public class SerilestirTests
             Konsol.Bosluk();
             Konsol.Cizgi();
             Konsol.Cizgi(ConsoleColor.Green);
-        }
-        finally { Console.SetOut(eski); }
+        });
         string cizgi = new string('-', 79), n = Environment.NewLine;
-        Assert.Equal("a" + n + "b" + n + "cd" + n + cizgi + n + cizgi + n, cikti.ToString());
+        Assert.Equal("a" + n + "b" + n + "cd" + n + cizgi + n + cizgi + n, cikti);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using Ixmevia;
 using R.DB;
@@ -127,12 +126,8 @@ public class SqlTests
     [Fact]
     public void AcWithAWrongPasswordIsReportedNotThrown()
     {
-        var cikti = new StringWriter();
-        var eski = Console.Out;
-        Console.SetOut(cikti);
-        try { new MsSql1(Baglanti.Replace("Password=ixmevia", "Password=yanlis")).Ac(); }
-        finally { Console.SetOut(eski); }
-        Assert.Contains("Hata : MsSql bağlantı Aç", cikti.ToString());
-        Assert.Contains("Login failed for user 'ixmevia'", cikti.ToString());
+        string cikti = ProcessTests.ConsoleOutput(() => new MsSql1(Baglanti.Replace("Password=ixmevia", "Password=yanlis")).Ac());
+        Assert.Contains("Hata : MsSql bağlantı Aç", cikti);
+        Assert.Contains("Login failed for user 'ixmevia'", cikti);
     }
 }
