@@ -125,6 +125,40 @@ public class TcpTests
     }
 
     [Fact]
+    public void ClosedServerLeavesThePortToANewOne()
+    {
+        // in a process of its own: the test host's legacy unhandled exception policy hides what escapes a callback
+        var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(
+            "mono", "\"" + typeof(TcpTests).Assembly.Location + "\" " + FreePort()) { UseShellExecute = false });
+        Assert.True(run.WaitForExit(15000));
+        Assert.Equal(0, run.ExitCode);
+    }
+
+    // Tests.exe: a server closed after handing a connection on, then a new server on its port
+    static void Main(string[] args)
+    {
+        int port = int.Parse(args[0]);
+        var accepted = new BlockingCollection<ClientTcp>();
+        var server = new ServerTcp();
+        server.eventReceiveConnection += accepted.Add;
+        server.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        new ClientTcp().Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        Wait(accepted);
+        server.Close();
+        Thread.Sleep(500);
+
+        var next = new ServerTcp();
+        var states = new BlockingCollection<bool>();
+        next.eventConnectionComplete += states.Add;
+        next.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        Assert.True(Wait(states));
+        var client = new ClientTcp();
+        client.eventConnectionComplete += states.Add;
+        client.Start(AddressFamily.InterNetwork, IPAddress.Loopback, port);
+        Assert.True(Wait(states));
+    }
+
+    [Fact]
     public void UdpClientServerAndReply()
     {
         int port = FreePort();

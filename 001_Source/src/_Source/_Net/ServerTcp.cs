@@ -79,7 +79,8 @@ namespace R.Net
 
             finally
             {
-                socket.BeginAccept(ReceiveConnection, null);
+                try { socket.BeginAccept(ReceiveConnection, null); }
+                catch (ObjectDisposedException) { }
             }
         }
 
