@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Ixmevia;
 using UnityEngine;
 using Xunit;
@@ -177,6 +178,21 @@ public class PaketTests : IDisposable
         Assert.Equal(PaketTipi.sistem, gelen.PaketTipi);
         Assert.Equal((int)Renk.Yesil, gelen.PaketAdi);
         Assert.Equal(0, alan.Available);
+    }
+
+    [Fact]
+    public void GonderReportsASendThatFails()
+    {
+        alan.LingerState = new LingerOption(true, 0);
+        alan.Close(); // the peer resets the connection
+        Thread.Sleep(200);
+        string cikti = ProcessTests.ConsoleOutput(() =>
+        {
+            var paket = new Paket(gonderen, PaketTipi.sistem);
+            paket.Gonder(1);
+            for (int i = 0; i < 50 && paket.PaketTipi != PaketTipi.duzenli; i++) Thread.Sleep(100);
+        });
+        Assert.Contains("Hata : Paket : gonderildi : ", cikti);
     }
 
     [Fact]

@@ -29,6 +29,13 @@ public class SerilestirTests
         public int[] bosDizi;
     }
 
+    public class Kap
+    {
+        public string yok; public string[] adlar; public List<string> liste; public byte[] uzun; public Ic[] icler; public int son;
+        public List<int> sayilar = new List<int> { 1 };
+        public Dictionary<string, int> sozluk = new Dictionary<string, int> { { "bir", 1 } };
+    }
+
     static Nesne Ornek()
     {
         return new Nesne
@@ -64,6 +71,22 @@ public class SerilestirTests
         var b = (Nesne)a.Seri().DeSeri(new Nesne());
         AyniMi(a, b);
         Assert.Null(b.bosDizi);
+    }
+
+    [Fact]
+    public void NullStringsLongArraysClassArraysAndFilledCollectionsComeBack()
+    {
+        var a = new Kap { adlar = new[] { null, "a" }, liste = new List<string> { null, "b" }, uzun = new byte[40000], icler = new[] { new Ic { ad = "x" } }, son = 9 };
+        a.uzun[39999] = 5;
+        var b = (Kap)a.Seri().DeSeri(new Kap());
+        Assert.Null(b.yok);
+        Assert.Equal(a.adlar, b.adlar);
+        Assert.Equal(a.liste, b.liste);
+        Assert.Equal(a.uzun, b.uzun);
+        Assert.Equal("x", b.icler.Single().ad);
+        Assert.Equal(9, b.son);
+        Assert.Equal(a.sayilar, b.sayilar);
+        Assert.Equal(a.sozluk, b.sozluk);
     }
 
     [Fact]

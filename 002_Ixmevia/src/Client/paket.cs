@@ -466,11 +466,13 @@ namespace Ixmevia
             if (SOKET.Connected == true)
             {
                 byte[] gonderilecen = islem.birlestir(islem.birlestir(BitConverter.GetBytes(length), new byte[] { (byte)this.PaketTipi, (byte)this.PaketAdi }), PaketVeri);
-                SOKET.BeginSend(gonderilecen, 0, gonderilecen.Length, SocketFlags.None, gonderildi, null);
+                SOKET.BeginSend(gonderilecen, 0, gonderilecen.Length, SocketFlags.None, gonderildi, SOKET);
             }
         }
         private void gonderildi(IAsyncResult ar)//gönderilince
         {
+            try { ((Socket)ar.AsyncState).EndSend(ar); }
+            catch (Exception hata) { Console.WriteLine("Hata : Paket : gonderildi : " + hata.Message); }
             this.PaketTipi = PaketTipi.duzenli;
         }
         public void Temizle() { PaketVeri.Clear(); }

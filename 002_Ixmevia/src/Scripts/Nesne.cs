@@ -54,7 +54,7 @@ namespace Ixmevia
                         else if (tip == typeof(bool[]))
                         {
                                 bool[] veri = veri_obj as bool[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 byte[] temp = new byte[veri.Length];
                                 for (int i = 0; i < veri.Length; i++)
                                 {
@@ -75,7 +75,7 @@ namespace Ixmevia
                         else if (tip == typeof(byte[]))
                         {
                                 byte[] veri = veri_obj as byte[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 veri_byte_list.Add(veri);
                                 return;
                         }
@@ -91,7 +91,7 @@ namespace Ixmevia
                         else if (tip == typeof(short[]))
                         {
                                 short[] veri = veri_obj as short[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -111,7 +111,7 @@ namespace Ixmevia
                         else if (tip == typeof(int[]))
                         {
                                 int[] veri = veri_obj as int[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -131,7 +131,7 @@ namespace Ixmevia
                         else if (tip == typeof(long[]))
                         {
                                 long[] veri = veri_obj as long[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -151,7 +151,7 @@ namespace Ixmevia
                         else if (tip == typeof(float[]))
                         {
                                 float[] veri = veri_obj as float[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -171,7 +171,7 @@ namespace Ixmevia
                         else if (tip == typeof(double[]))
                         {
                                 double[] veri = veri_obj as double[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -194,7 +194,7 @@ namespace Ixmevia
                         else if (tip == typeof(decimal[]))
                         {
                                 decimal[] veri = veri_obj as decimal[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         byte[] veri_temp = cevir.string_byte(veri[i].ToString());
@@ -215,7 +215,7 @@ namespace Ixmevia
                         else if (tip == typeof(char[]))
                         {
                                 char[] veri = veri_obj as char[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(BitConverter.GetBytes(veri[i]));
@@ -226,18 +226,19 @@ namespace Ixmevia
                         else if (tip == typeof(string))
                         {
                                 byte[] temp_byte = cevir.string_byte((string)veri_obj);
-                                veri_byte_list.Add(BitConverter.GetBytes(temp_byte.Length));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(temp_byte.Length)));
                                 veri_byte_list.Add(temp_byte);
                                 return;
                         }
                         else if (tip == typeof(string[]))
                         {
                                 string[] veri = veri_obj as string[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
+                                        if (veri[i] == null) { veri_byte_list.Add(new byte[1] { 0 }); continue; }
                                         byte[] veri_temp = cevir.string_byte(veri[i]);
-                                        veri_byte_list.Add(BitConverter.GetBytes(veri_temp.Length));
+                                        veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri_temp.Length)));
                                         veri_byte_list.Add(veri_temp);
                                 }
                                 return;
@@ -253,7 +254,7 @@ namespace Ixmevia
                         else if (tip == typeof(DateTime[]))
                         {
                                 DateTime[] veri = veri_obj as DateTime[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(Datetime_Byte(veri[i]));
@@ -273,7 +274,7 @@ namespace Ixmevia
                         else if (tip == typeof(Vector2[]))
                         {
                                 Vector2[] veri = veri_obj as Vector2[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(islem.birlestir(BitConverter.GetBytes(veri[i].x), BitConverter.GetBytes(veri[i].y)));
@@ -293,7 +294,7 @@ namespace Ixmevia
                         else if (tip == typeof(Vector3[]))
                         {
                                 Vector3[] veri = veri_obj as Vector3[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(islem.birlestir(BitConverter.GetBytes(veri[i].x), BitConverter.GetBytes(veri[i].y), BitConverter.GetBytes(veri[i].z)));
@@ -313,7 +314,7 @@ namespace Ixmevia
                         else if (tip == typeof(Vector4[]))
                         {
                                 Vector4[] veri = veri_obj as Vector4[];
-                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)veri.Length)));
+                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(veri.Length)));
                                 for (int i = 0; i < veri.Length; i++)
                                 {
                                         veri_byte_list.Add(islem.birlestir(BitConverter.GetBytes(veri[i].x), BitConverter.GetBytes(veri[i].y), BitConverter.GetBytes(veri[i].z), BitConverter.GetBytes(veri[i].w)));
@@ -324,6 +325,18 @@ namespace Ixmevia
                         #region Objectler
                         else
                         {
+                                #region Array
+                                if (tip.IsArray)
+                                {
+                                        Array dizi = (Array)veri_obj;
+                                        veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(dizi.Length)));
+                                        foreach (var item in dizi)
+                                        {
+                                                Object_Byte(item, veri_byte_list);
+                                        }
+                                        return;
+                                }
+                                #endregion Array
                                 if (tip.IsGenericType == true)
                                 {
                                         #region List
@@ -331,7 +344,7 @@ namespace Ixmevia
                                         {
                                                 IEnumerable ie = (IEnumerable)veri_obj;
                                                 int cout = (int)(ie.GetType().GetProperty("Count").GetValue(veri_obj, null));
-                                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)cout)));
+                                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(cout)));
                                                 foreach (var item in ie)
                                                 {
                                                         Object_Byte(item, veri_byte_list);
@@ -344,7 +357,7 @@ namespace Ixmevia
                                         {
                                                 IDictionary ie = (IDictionary)veri_obj;
                                                 int cout = (int)(ie.GetType().GetProperty("Count").GetValue(veri_obj, null));
-                                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes((short)cout)));
+                                                veri_byte_list.Add(islem.birlestir(1, BitConverter.GetBytes(cout)));
                                                 foreach (var item in ie)
                                                 {
 
@@ -390,8 +403,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 bool[] veri_temp = new bool[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -415,8 +428,8 @@ namespace Ixmevia
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
                                 byte[] temp = new byte[0];
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 temp = islem.kes(veri_byte, isaret, lengt);
                                 isaret += lengt;
                                 return temp;
@@ -435,8 +448,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 short[] veri_temp = new short[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -459,8 +472,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 int[] veri_temp = new int[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -483,8 +496,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 long[] veri_temp = new long[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -507,8 +520,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 float[] veri_temp = new float[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -531,8 +544,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 double[] veri_temp = new double[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -557,8 +570,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 count = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int count = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 decimal[] veri_temp = new decimal[count];
                                 for (int i = 0; i < count; i++)
                                 {
@@ -583,8 +596,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 char[] veri_temp = new char[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -597,6 +610,8 @@ namespace Ixmevia
                         #region string
                         else if (tip == typeof(string))
                         {
+                                if (veri_byte[isaret] == 0) { isaret += 1; return null; }
+                                isaret += 1;
                                 int lengt = BitConverter.ToInt32(veri_byte,isaret);
                                 isaret += 4;
 
@@ -610,11 +625,13 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 string[] veri_temp = new string[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
+                                        if (veri_byte[isaret] == 0) { isaret += 1; continue; }
+                                        isaret += 1;
                                         int lengt_child = BitConverter.ToInt32(veri_byte, isaret);
                                         isaret += 4;
                                         veri_temp[i] = cevir.byte_string(veri_byte, isaret, lengt_child);
@@ -640,8 +657,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 Vector2[] veri_temp = new Vector2[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -673,8 +690,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 Vector3[] veri_temp = new Vector3[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -709,8 +726,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 Vector4[] veri_temp = new Vector4[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -741,8 +758,8 @@ namespace Ixmevia
                         {
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
-                                Int16 lengt = BitConverter.ToInt16(veri_byte, isaret);
-                                isaret += 2;
+                                int lengt = BitConverter.ToInt32(veri_byte, isaret);
+                                isaret += 4;
                                 DateTime[] veri_temp = new DateTime[lengt];
                                 for (int i = 0; i < lengt; i++)
                                 {
@@ -763,12 +780,13 @@ namespace Ixmevia
                                         {
                                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                                 isaret += 1;
-                                                Int16 count = BitConverter.ToInt16(veri_byte, isaret);
-                                                isaret += 2;
+                                                int count = BitConverter.ToInt32(veri_byte, isaret);
+                                                isaret += 4;
 
                                                 if (veri_obj == null) veri_obj = Olustur(tip);
 
                                                 IList dizi = (IList)veri_obj;
+                                                dizi.Clear();
                                                 Type item_type_list = dizi.GetType().GetProperty("Item").PropertyType;
 
                                                 for (int i = 0; i < count; i++)
@@ -783,12 +801,13 @@ namespace Ixmevia
                                         {
                                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                                 isaret += 1;
-                                                Int16 count = BitConverter.ToInt16(veri_byte, isaret);
-                                                isaret += 2;
+                                                int count = BitConverter.ToInt32(veri_byte, isaret);
+                                                isaret += 4;
 
                                                 if (veri_obj == null) veri_obj = Olustur(tip);
 
                                                 IDictionary ie = (IDictionary)veri_obj;
+                                                ie.Clear();
 
                                                 Type[] tipsi = veri_obj.GetType().GetGenericArguments();
 
@@ -804,6 +823,22 @@ namespace Ixmevia
                                         #endregion Dictionary
                                 }
                                 #endregion object_list
+                                #region Array
+                                if (tip.IsArray)
+                                {
+                                        if (veri_byte[isaret] == 0) { isaret += 1; return null; }
+                                        isaret += 1;
+                                        int count = BitConverter.ToInt32(veri_byte, isaret);
+                                        isaret += 4;
+                                        Type item_type_dizi = tip.GetElementType();
+                                        Array dizi = Array.CreateInstance(item_type_dizi, count);
+                                        for (int i = 0; i < count; i++)
+                                        {
+                                                dizi.SetValue(Byte_Object(veri_byte, Olustur(item_type_dizi), ref isaret, item_type_dizi), i);
+                                        }
+                                        return dizi;
+                                }
+                                #endregion Array
                                 #region other
                                 if (veri_byte[isaret] == 0) { isaret += 1; return null; }
                                 isaret += 1;
@@ -823,7 +858,7 @@ namespace Ixmevia
                 #region olustur
                 private static object Olustur(Type tip)
                 {
-                        if (tip.IsArray) return Array.CreateInstance(tip, 0);
+                        if (tip.IsArray) return Array.CreateInstance(tip.GetElementType(), 0);
                         if (tip == typeof(string)) return "";
                         return Activator.CreateInstance(tip);
                 }
