@@ -9,56 +9,9 @@ namespace R.Net
         
         public delegate void del();
         public delegate void delReceivePacket(Packet packet);
-        private          del             onDisconnection;
-        private          delReceivePacket onReceivePacket;
 
-        public event del eventDisconnection
-        {
-            add
-            {
-                del tmp2;
-                del tmp = this.onDisconnection;
-                do
-                {
-                    tmp2 = tmp;
-                    tmp  = System.Threading.Interlocked.CompareExchange(ref onDisconnection, (del) (tmp2 + value), tmp);
-                } while (tmp != tmp2);
-            }
-            remove
-            {
-                del tmp2;
-                del tmp = this.onDisconnection;
-                do
-                {
-                    tmp2 = tmp;
-                    tmp  = System.Threading.Interlocked.CompareExchange(ref onDisconnection, (del) Delegate.Remove(tmp2, value), tmp);
-                } while (tmp != tmp2);
-            }
-        }
-
-        public event delReceivePacket eventReceivePacket
-        {
-            add
-            {
-                delReceivePacket tmp2;
-                delReceivePacket tmp = this.onReceivePacket;
-                do
-                {
-                    tmp2 = tmp;
-                    tmp  = System.Threading.Interlocked.CompareExchange(ref onReceivePacket, (delReceivePacket) (tmp2 + value), tmp);
-                } while (tmp != tmp2);
-            }
-            remove
-            {
-                delReceivePacket tmp2;
-                delReceivePacket tmp = this.onReceivePacket;
-                do
-                {
-                    tmp2 = tmp;
-                    tmp  = System.Threading.Interlocked.CompareExchange(ref onReceivePacket, (delReceivePacket) Delegate.Remove(tmp2, value), tmp);
-                } while (tmp != tmp2);
-            }
-        }
+        public event del eventDisconnection;
+        public event delReceivePacket eventReceivePacket;
 
         public void Start(Socket socket)
         {
@@ -140,13 +93,13 @@ namespace R.Net
                         var received = socket.Receive(buffer, 0, total, 0);
                         while (received < total) received += socket.Receive(buffer, received, total - received, 0);
 
-                        if (onReceivePacket != null)
+                        if (eventReceivePacket != null)
                         {
                             var packet = new Packet(buffer, 4, total);
-                            if (onReceivePacket != null)
+                            if (eventReceivePacket != null)
                             {
                                 if (unity) AddEvent(Eventler.receivedPacket, packet);
-                                else onReceivePacket(packet);
+                                else eventReceivePacket(packet);
                             }
                         }
                     }
@@ -157,10 +110,10 @@ namespace R.Net
 
             catch (Exception e)
             {
-                if (receivedByte <= 0 && onDisconnection != null)
+                if (receivedByte <= 0 && eventDisconnection != null)
                 {
                     if (unity) AddEvent(Eventler.disconnection);
-                    else onDisconnection();
+                    else eventDisconnection();
                 }
 
                 else Error("ClientTcp : ReceivePackets : " + e);
@@ -171,13 +124,13 @@ namespace R.Net
         {
             while(LSTevents.Count > 0)
             {
-                var clo = GetEvent();
-                if (clo == null) continue;
+                var returnEvent = GetEvent();
+                if (returnEvent == null) continue;
 
-                switch (clo.eventName)
+                switch (returnEvent.eventName)
                 {
-                    case Eventler.receivedPacket: onReceivePacket(clo.packet); break;
-                    case Eventler.disconnection: onDisconnection(); break;
+                    case Eventler.receivedPacket: eventReceivePacket(returnEvent.packet); break;
+                    case Eventler.disconnection: eventDisconnection(); break;
                 }
             }
         }
@@ -185,8 +138,8 @@ namespace R.Net
         public override void ResetEvent()
         {
             base.ResetEvent();
-            this.onDisconnection = null;
-            this.onReceivePacket = null;
+            this.eventDisconnection = null;
+            this.eventReceivePacket = null;
         }
     }
 }

@@ -8,32 +8,9 @@ namespace R.Net
     {
         public    int bufferLength = 8192;
         public    int port;
-		private   delTcpListen onReceiveConnection;
 
         public delegate void delTcpListen(ClientTcp client);
-        public event delTcpListen eventReceiveConnection
-		{
-			add
-			{
-				delTcpListen tmp2;
-				delTcpListen tmp = this.onReceiveConnection;
-				do
-				{
-					tmp2 = tmp;
-					tmp  = System.Threading.Interlocked.CompareExchange(ref onReceiveConnection, (delTcpListen) (tmp2 + value), tmp);
-				} while (tmp != tmp2);
-			}
-			remove
-			{
-				delTcpListen tmp2;
-				delTcpListen tmp = this.onReceiveConnection;
-				do
-				{
-					tmp2 = tmp;
-					tmp  = System.Threading.Interlocked.CompareExchange(ref onReceiveConnection, (delTcpListen) Delegate.Remove(tmp2, value), tmp);
-				} while (tmp != tmp2);
-			}
-		}
+        public event delTcpListen eventReceiveConnection;
 
         public void Start(AddressFamily addressFamily, IPAddress ip, int port)
         {
@@ -64,10 +41,10 @@ namespace R.Net
                     var client = new ClientTcp();
 	                client.bufferLength = bufferLength;
 					client.Start(socket.EndAccept(ar));
-					if (onReceiveConnection != null)
+					if (eventReceiveConnection != null)
 					{
 						if (unity) AddEvent(Eventler.receivedConnection, client);
-						else onReceiveConnection(client);
+						else eventReceiveConnection(client);
 					}
 				}
 
@@ -88,12 +65,12 @@ namespace R.Net
         {
             while (LSTevents.Count > 0)
             {
-                var clo = GetEvent();
-                if (clo == null) continue;
+                var returnEvent = GetEvent();
+                if (returnEvent == null) continue;
 
-                switch (clo.eventName)
+                switch (returnEvent.eventName)
                 {
-                    case Eventler.receivedConnection: onReceiveConnection((ClientTcp) clo.obj); break;
+                    case Eventler.receivedConnection: eventReceiveConnection((ClientTcp) returnEvent.obj); break;
                 }
             }
         }
@@ -101,7 +78,7 @@ namespace R.Net
         public override void ResetEvent()
         {
             base.ResetEvent();
-            this.onReceiveConnection = null;
+            this.eventReceiveConnection = null;
         }
     }
 }
