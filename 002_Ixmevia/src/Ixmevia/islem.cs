@@ -28,23 +28,23 @@ namespace Ixmevia
             return buffer;
         }
 
-        public static byte[] birlestir(byte[] Veri1, List<byte[]> veri3)
+        public static byte[] birlestir(byte[] Veri1, List<byte[]> Veri2)
         {
             Int32 toplamBoyut = 0;
-            Int32 o = 0;
+            Int32 indis = 0;
 
-            for (int i = 0; i < veri3.Count; i++)
+            for (int i = 0; i < Veri2.Count; i++)
             {
-                toplamBoyut += veri3[i].Length;
+                toplamBoyut += Veri2[i].Length;
             }
             byte[] Veri1_2 = new byte[Veri1.Length + toplamBoyut];
 
             Veri1.CopyTo(Veri1_2, 0);
-            o = Veri1.Length;
-            for (int i = 0; i < veri3.Count; i++)
+            indis = Veri1.Length;
+            for (int i = 0; i < Veri2.Count; i++)
             {
-                veri3[i].CopyTo(Veri1_2, o);
-                o += veri3[i].Length;
+                Veri2[i].CopyTo(Veri1_2, indis);
+                indis += Veri2[i].Length;
             }
             return Veri1_2;
         }
